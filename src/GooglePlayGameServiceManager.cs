@@ -33,6 +33,8 @@ public class GooglePlayGameServiceManager : MonoBehaviour, RealTimeMultiplayerLi
     /// Runs on every scene load, so sign-in is attempted each time this object's scene opens.
     /// </summary>
     void Start() {
+        PlayGamesPlatform.InitializeInstance(new PlayGamesClientConfiguration.Builder().WithInvitationDelegate(OnInvitationReceived).Build());
+        PlayGamesPlatform.Activate();
         Login();
     }
 
@@ -146,6 +148,8 @@ public class GooglePlayGameServiceManager : MonoBehaviour, RealTimeMultiplayerLi
 		m_peerConnected = false;
 	}
 	public void OnRealTimeMessageReceived(bool isReliable, string senderId, byte[] data){
+		m_message = System.Text.Encoding.UTF8.GetString(data);
+		m_messageReceived = true;
 	}
 	public void LeaveGame(){
 		PlayGamesPlatform.Instance.RealTime.LeaveRoom ();
