@@ -13,11 +13,19 @@ public static class Program
     private static readonly Dictionary<Color, string> colorNames = new Dictionary<Color, string> {
         { Color.red, "red" }, { Color.green, "green" }, { Color.white, "white" }, { Color.black, "black" } };
 
-    public static void Main()
+    /// <summary>
+    /// Gives the stand-in the loader of "Puzzle", loads it and runs its first frame.
+    /// </summary>
+    public static void LoadPuzzle()
     {
         Application.levels["Puzzle"] = PuzzleScene.Load;
         Application.LoadLevel("Puzzle");
         PlayerLoop.RunFrame();
+    }
+
+    public static void Main()
+    {
+        LoadPuzzle();
         var targets = PrintScreen();
         string line;
         while ((line = Console.ReadLine()) != null)

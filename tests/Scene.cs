@@ -8,9 +8,7 @@ static class Scene
 {
     public static void Load()
     {
-        Application.levels["Puzzle"] = PuzzleScene.Load;
-        Application.LoadLevel("Puzzle");
-        PlayerLoop.RunFrame();
+        Program.LoadPuzzle();
     }
 
     /// <summary>
