@@ -87,10 +87,14 @@ public class PuzzleTests
     public void DragPlacesANumberOnlyNearANode()
     {
         var node = Nodes()[2].transform.position;
+        var slot = Candidate(3).transform.position;
         Program.Drag(Candidate(3), node.x + 200, node.y);
         Assert.Equal(new[] { "2", "", "", "" }, Board());
+        Assert.Equal(slot, Candidate(3).transform.position);
         Program.Drag(Candidate(3), node.x + 30, node.y - 30);
         Assert.Equal(new[] { "2", "", "3", "" }, Board());
+        Scene.Tap(Nodes()[2]);
+        Assert.Equal(slot, Candidate(3).transform.position);
     }
 
     [Fact]

@@ -16,6 +16,7 @@ namespace SumTimes.Puzzle.ViewModel {
         private GameObject[] candidateNumbers;
         private AudioSource audioSource;
         private GameObject targetSelectNumberButton;
+        private Vector3 targetSelectNumberButtonPosition;
         private Game game = new Game();
         private Vector3 previousMousePosition;
 
@@ -206,6 +207,7 @@ namespace SumTimes.Puzzle.ViewModel {
         private void SelectNumber(GameObject target)
         {
             targetSelectNumberButton = target;
+            targetSelectNumberButtonPosition = target.transform.localPosition;
             selectedNumber = int.Parse(target.transform.FindChild("Label").GetComponent<UILabel>().text);
             previousMousePosition = Camera.main.ScreenToWorldPoint(Input.mousePosition);
             RenderSelectedNumberButtonColor();
@@ -213,7 +215,8 @@ namespace SumTimes.Puzzle.ViewModel {
 
         /// <summary>
         /// The number is dropped on the first object tagged "Node" whose centre lies within 50
-        /// local units of the dragged button, and nothing happens when none is that close.
+        /// local units of the dragged button, and nothing happens when none is that close. The
+        /// button then goes back to its slot.
         /// </summary>
         private void ReleaseNumber(GameObject target)
         {
@@ -227,6 +230,7 @@ namespace SumTimes.Puzzle.ViewModel {
                     break;
                 }
             }
+            targetSelectNumberButton.transform.localPosition = targetSelectNumberButtonPosition;
             targetSelectNumberButton = null;
         }
 
