@@ -10,7 +10,7 @@ using System.Collections.Generic;
 // Start()に実装することでシーンがロードされるとき、自動ログインする
 public class GooglePlayGameServiceManager : MonoBehaviour, RealTimeMultiplayerListener {
     // リーダーボード
-    private const string learderboard = "xxx";
+    private const string leaderboard = "xxx";
     /// <summary>
     /// One opponent minimum and maximum, so every real-time room created here is a two-player
     /// match.
@@ -46,10 +46,8 @@ public class GooglePlayGameServiceManager : MonoBehaviour, RealTimeMultiplayerLi
             isAuthenticated = success;
             if (success) {
                 print("Success logged in");
-                return;
             } else {
                 print("log in failed");
-                return;
             }
         });
     }
@@ -70,21 +68,19 @@ public class GooglePlayGameServiceManager : MonoBehaviour, RealTimeMultiplayerLi
     public void PostScore()
     {
         // Posts a fixed score of 12345 to the leaderboard, not a value taken from play.
-        Social.ReportScore(12345L, learderboard, (bool success) => {
+        Social.ReportScore(12345L, leaderboard, (bool success) => {
             // ローカルユーザー リーダーボード投稿
             if (success) {
                 print("posted score");
-                return;
             } else {
                 print("post failed");
-                return;
             }
         });
     }
 
     public void ShowLeaderboard()
     {
-        PlayGamesPlatform.Instance.ShowLeaderboardUI(learderboard);
+        PlayGamesPlatform.Instance.ShowLeaderboardUI(leaderboard);
     }
 
     public void SignOut()
@@ -131,8 +127,7 @@ public class GooglePlayGameServiceManager : MonoBehaviour, RealTimeMultiplayerLi
 		Participant player = PlayGamesPlatform.Instance.RealTime.GetSelf ();
 	}
 	public List<Participant> getPlayerList(){
-		List<Participant> players = PlayGamesPlatform.Instance.RealTime.GetConnectedParticipants ();
-		return players;
+		return PlayGamesPlatform.Instance.RealTime.GetConnectedParticipants ();
 	}
 	public void OnLeftRoom(){
 		m_roomLoaded = false;
