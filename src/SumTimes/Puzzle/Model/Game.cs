@@ -87,27 +87,27 @@ namespace SumTimes.Puzzle.Model {
 		}
 
         /// <summary>
-        /// c is the edge hint: a negative value means product -c, a positive value means difference
-        /// c, and zero means no constraint. An empty node never satisfies a link.
+        /// hint is the edge's value: a negative value means product -hint, a positive value means
+        /// difference hint, and zero means no constraint. An empty node never satisfies a link.
         /// </summary>
-        public bool IsLinkSatisfied(int a, int b, int c)
+        public bool IsLinkSatisfied(int a, int b, int hint)
         {
             if (a == 0 || b == 0) { return false; }
             // The swap makes a the larger value, so both the difference and the division are
             // tested without regard to order.
             if (a < b) { var t = a; a = b; b = t; }
             // For example, 6 and 2 with hint -3 pass because 6 % 2 == 0 and 6 / 2 == 3.
-            if (c < 0) { return 0 < b && a % b == 0 && a / b == -c; }
-            if (0 < c) { return a - b == c; }
+            if (hint < 0) { return 0 < b && a % b == 0 && a / b == -hint; }
+            if (0 < hint) { return a - b == hint; }
             return true;
         }
 
         public bool IsCompleted()
         {
             long used = 0;
-            for (long r = 0; r < MaxRow; r += 2)
+            for (int r = 0; r < MaxRow; r += 2)
             {
-                for (long c = 0; c < MaxColumn; c += 2)
+                for (int c = 0; c < MaxColumn; c += 2)
                 {
                     if (r + 2 < MaxRow && !IsLinkSatisfied(grid[r, c].Number, grid[r + 2, c].Number, grid[r + 1, c].Number))
                     {
@@ -124,11 +124,11 @@ namespace SumTimes.Puzzle.Model {
             }
             // A grid of 2k-1 cells per side holds k nodes per side. For example, a 5x5 grid has
             // 3x3 = 9 nodes.
-            var m1 = (MaxRow + 1) / 2;
-            var m2 = (MaxColumn + 1) / 2;
-            // Completion requires exactly bits 0 through m1*m2-1 to be set, meaning the numbers
-            // 1..N each appear once. With 9 nodes, used must equal 511.
-            return used + 1 == (1L << (m1 * m2));
+            var nodeRows = (MaxRow + 1) / 2;
+            var nodeColumns = (MaxColumn + 1) / 2;
+            // Completion requires exactly bits 0 through nodeRows*nodeColumns-1 to be set, meaning
+            // the numbers 1..N each appear once. With 9 nodes, used must equal 511.
+            return used + 1 == (1L << (nodeRows * nodeColumns));
         }
 	}
 }
