@@ -37,7 +37,7 @@ namespace SumTimes.Puzzle.ViewModel {
 
         private void Render()
         {
-            int currentPage = Preferences.CurrentProblemId;
+            int currentProblemId = Preferences.CurrentProblemId;
             for (int i = 0; i < problemButtons.Length; i++)
             {
                 GameObject problemButton = problemButtons[i];
@@ -47,7 +47,7 @@ namespace SumTimes.Puzzle.ViewModel {
                 problemButton.transform.FindChild("Label").GetComponent<UILabel>().text = problemId.ToString();
                 var color = (Preferences.IsCompleted(problemId)) ? Color.green : Color.white;
                 // The current problem's red overrides the completed green.
-                if (problemId == currentPage) { color = Color.red; }
+                if (problemId == currentProblemId) { color = Color.red; }
                 problemButton.transform.FindChild("Background").GetComponent<UISprite>().color = color;
                 // Buttons whose id falls outside the existing id range are hidden, which leaves
                 // gaps on the last page.
