@@ -10,11 +10,9 @@ namespace SumTimes.Puzzle.Model {
 		private int number;
 
 		/// <summary>
-		/// The final state comes from the argument; Number's setter only allows changes when the
-		/// state is DynamicNode.
+		/// Number's setter only allows changes when the state is DynamicNode.
 		/// </summary>
 		public Entity(State state, int number) {
-			this.state = State.DynamicNode;
 			this.number = number;
 			this.state = state;
 		}
